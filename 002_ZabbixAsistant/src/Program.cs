@@ -5,7 +5,7 @@
  */
 using FluentScheduler;
 using ZabbixAsistant;
-using ZabbixAsistantDB.DbTools;
+using static ZabbixAsistantDB.DbTools;
 
 class Program
 {

@@ -6,7 +6,7 @@
 using Newtonsoft.Json;
 using NLog;
 using System.Linq;
-using ZabbixAsistantDB.DbTools;
+using static ZabbixAsistantDB.DbTools;
 using ZabbixAsistantDB.Model.Full;
 using ZabbixAsistantDB.Model.Monitoring;
 
@@ -20,8 +20,7 @@ namespace ZabbixAsistant
         {
             try
             {
-                // A missing mode counts as 2, so anything other than 1 writes the full file.
-                int Mode = Setting.Mode ?? 2;
+                int Mode = Setting.Mode;
                 if (Mode == 1)
                 {
                     CreateZabbixJsonFile();

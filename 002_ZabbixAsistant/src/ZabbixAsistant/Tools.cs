@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
-using ZabbixAsistantDB.DbTools;
+using static ZabbixAsistantDB.DbTools;
 
 namespace ZabbixAsistant
 {
