@@ -16,13 +16,13 @@ class Program
         {
             int RepeatEvery = Setting.RepeatEveryMin;
             // Zero means a single run; any other value schedules the job every RepeatEvery
-            // seconds.
+            // minutes.
             if (RepeatEvery != 0)
             {
                 JobManager.Initialize();
                 JobManager.AddJob(
                     () => JsonCreater.Entry(),
-                    (s) => s.ToRunEvery(RepeatEvery).Seconds());
+                    (s) => s.ToRunEvery(RepeatEvery).Minutes());
                 // Blocks until Enter is pressed so the process, and with it the scheduled job,
                 // stays alive.
                 Console.ReadLine();

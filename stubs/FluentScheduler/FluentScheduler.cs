@@ -41,6 +41,6 @@ namespace FluentScheduler
             this.interval = interval;
         }
 
-        public void Seconds() => schedule.Interval = TimeSpan.FromSeconds(interval);
+        public void Minutes() => schedule.Interval = TimeSpan.FromMinutes(interval);
     }
 }

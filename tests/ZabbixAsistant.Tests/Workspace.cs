@@ -29,7 +29,7 @@ static class Workspace
     /// </summary>
     public static Settings Use(string clusters, string ras = "localhost:1545", Action<Settings>? set = null)
     {
-        File.WriteAllText(Path.Combine(Dir, "rac.json"), $$"""{"ras": "{{ras}}", "clusters": [{{clusters}}]}""");
+        WriteState(Dir, clusters, ras);
         File.Delete(Path.Combine(Dir, "Full1C.json"));
         File.Delete(Path.Combine(Dir, "Zab1C.json"));
         Settings setting = DbTools.Setting;
@@ -38,6 +38,9 @@ static class Workspace
         DbTools.Setting = setting;
         return setting;
     }
+
+    public static void WriteState(string folder, string clusters, string ras = "localhost:1545") =>
+        File.WriteAllText(Path.Combine(folder, "rac.json"), $$"""{"ras": "{{ras}}", "clusters": [{{clusters}}]}""");
 
     /// <summary>
     /// One cluster: infobases ib1 and ib2; servers on hosts h1 and h2; process p1 on h1 with three
