@@ -57,6 +57,7 @@ namespace ZabbixAsistantDB
             if (set != null)
             {
                 set.RACPath = test;
+                db.SaveChanges();
             }
         }
         public static Settings Setting

@@ -5,6 +5,7 @@
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZabbixAsistant;
+using ZabbixAsistantDB;
 
 public class AgentTests
 {
@@ -17,6 +18,9 @@ public class AgentTests
 
         Workspace.Use("", set: S => S.ActiveUsersMinutes = 45);
         Assert.Equal("45", Workspace.Sql(Workspace.Dir, "SELECT ActiveUsersMinutes FROM Settings WHERE Id = 1"));
+
+        DbTools.SetSetting("/opt/1cv8/rac");
+        Assert.Equal("/opt/1cv8/rac", Workspace.Sql(Workspace.Dir, "SELECT RACPath FROM Settings WHERE Id = 1"));
     }
 
     [Fact]
@@ -59,6 +63,7 @@ public class AgentTests
         var calls = zab["PerfCounters"]!.Where(C => (string)C["CounterName"]! == "BDCalls5Min").ToArray();
         Assert.Equal(new[] { "Anna", "Boris" }, calls.Select(C => (string)C["UserName"]!));
         Assert.Equal(new[] { 1, 2 }, calls.Select(C => (int)C["Top"]!));
+        Assert.Equal(new[] { 10.0, 7.0 }, calls.Select(C => (double)C["Data"]!));
         Assert.All(calls, C => Assert.Equal((101, "acc"), ((int)C["Pid"]!, (string)C["DatabaseName"]!)));
         Assert.Equal(new[] { "Boris", "Anna" }, zab["PerfCounters"]!.Where(C => (string)C["CounterName"]! == "CPU5min").Select(C => (string)C["UserName"]!));
     }

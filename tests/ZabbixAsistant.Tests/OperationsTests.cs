@@ -2,6 +2,7 @@
  * The agent's public calls of single items, licences and lock filters, and the RAS endpoint that
  * reaches rac: from the settings, or given with each call.
  */
+using System.Globalization;
 using Xunit;
 using ZabbixAsistant;
 
@@ -21,6 +22,25 @@ public class OperationsTests
         Workspace.Use(Workspace.Cluster, "127.0.0.1:1641", S => S.RACPath = "/nonexistent/rac");
         Assert.Equal("c1", operations.Cluster_List_Get("127.0.0.1", Workspace.Rac, 1641).Single().Cluster);
         Assert.Equal("Boris", operations.Session_Get("c1", "s2", "127.0.0.1", Workspace.Rac, 1641).User_name);
+    }
+
+    [Fact]
+    public void DottedNumbersReadAlikeInEveryCulture()
+    {
+        Workspace.Use(Workspace.Cluster);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "en-US", "ru-RU" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                Assert.Equal(1.5, operations.Process_Get("c1", "p1").Avg_threads);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -177,9 +177,8 @@ namespace ZabbixAsistant
                 }
                 if (type == typeof(double?) || type == typeof(double))
                 {
-                    // Dots become commas before parsing in the current culture, so 0.5 reads as
-                    // one half only where the culture uses a comma decimal separator.
-                    return Convert.ToDouble(value.Replace('.', ','));
+                    // rac writes a dot before the fraction whatever the culture.
+                    return Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 }
                 if (type == typeof(DateTime?) || type == typeof(DateTime))
                 {

@@ -179,7 +179,7 @@ namespace ZabbixAsistantGUIConf.VM
                 }
                 else
                 {
-                    if (!RACReady)
+                    if (!string.IsNullOrEmpty(RACPath))
                         return "Обнаружена RAC " + RACVerison + ", но путь задан вручную";
                     else
                         return "Обнаружена и будет использоваться RAC " + RACVerison;

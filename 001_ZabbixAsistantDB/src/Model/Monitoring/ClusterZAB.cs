@@ -92,7 +92,7 @@ namespace ZabbixAsistantDB.Model.Monitoring
             else if (type == PerfCounterZAB.Counter.ReadFromDisk5min)
                 counter.Data = Convert.ToInt64(session.Read_last_5min);
             else if (type == PerfCounterZAB.Counter.BDCalls5Min)
-                counter.Data = Convert.ToInt64(session.Calls_all);
+                counter.Data = Convert.ToInt64(session.Calls_last_5min);
             else if (type == PerfCounterZAB.Counter.MemoryCurent)
                 counter.Data = Convert.ToInt64(session.Memory_current);
             return counter;
