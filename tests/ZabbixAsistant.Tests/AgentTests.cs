@@ -32,6 +32,8 @@ public class AgentTests
         JToken cluster = JArray.Parse(File.ReadAllText("Full1C.json")).Single();
         JToken acc = cluster["Infobases"]![0]!;
         Assert.Equal(new[] { "s1", "s2", "s3" }, acc["Sessions"]!.Select(S => (string)S["Session"]!));
+        Assert.Equal(120, (int)acc["Sessions"]![0]!["Duration_all_service"]!);
+        Assert.Equal("EventLogService", acc["Sessions"]![0]!["Current_service_name"]);
         Assert.Equal(new[] { "A", "B" }, acc["Locks"]!.Select(L => (string)L["Descr"]!));
         Assert.Equal(new[] { "n1", "n2" }, acc["Connections"]!.Select(C => (string)C["Connection"]!));
         Assert.Equal("C", cluster["Infobases"]![1]!["Locks"]!.Single()["Descr"]);

@@ -23,7 +23,7 @@ namespace ZabbixAsistantDB.Model.Full
         /// </summary>
         public string Rmngr_address { get; set; }
         public int? Rmngr_port { get; set; }
-        public int? Rmngr_Pid { get; set; }
+        public int? Rmngr_pid { get; set; }
         public string Short_presentation { get; set; }
         public string Full_presentation { get; set; }
     }

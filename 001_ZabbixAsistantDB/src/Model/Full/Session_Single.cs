@@ -60,8 +60,8 @@ namespace ZabbixAsistantDB.Model.Full
         public long? Write_total { get; set; }
         public int? Duration_current_service { get; set; }
         public int? Duration_last_5min_service { get; set; }
-        public int? Duration_all_serivce { get; set; }
-        public string Curent_service_name { get; set; }
+        public int? Duration_all_service { get; set; }
+        public string Current_service_name { get; set; }
         /// <summary>
         /// CPU times are doubles, unlike the integer durations above.
         /// </summary>

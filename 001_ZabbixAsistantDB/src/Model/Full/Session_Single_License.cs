@@ -25,7 +25,7 @@ namespace ZabbixAsistantDB.Model.Full
         public int? Max_users_cur { get; set; }
         public string Rmngr_address { get; set; }
         public int? Rmngr_port { get; set; }
-        public int? Rmngr_Pid { get; set; }
+        public int? Rmngr_pid { get; set; }
         public string Short_presentation { get; set; }
         public string Full_presentation { get; set; }
     }
