@@ -60,8 +60,9 @@ public class OperationsTests
         Assert.Equal("1CV8", operations.Connection_Get("c1", "n2").Application);
         Assert.Equal("Boris", operations.Session_Get("c1", "s2").User_name);
 
-        Assert.Equal("P-1", operations.Process_License_Get("c1", "p1").Series);
-        Assert.Equal(4242, operations.Process_License_Get("c1", "p1").Rmngr_pid);
+        var processLicense = operations.Process_License_Get("c1", "p1");
+        Assert.Equal("P-1", processLicense.Series);
+        Assert.Equal(4242, processLicense.Rmngr_pid);
         Assert.Equal("S-1", operations.Session_License_Get("c1", "s1").Series);
 
         Assert.Equal(new[] { "B" }, operations.Lock_List_Get_ByConnection("c1", "n2").Select(L => L.Descr));
