@@ -52,7 +52,7 @@ namespace ZabbixAsistantDB
         private static Settings setting = DB.Settings.Where(S => S.IsDefault).FirstOrDefault();
         public static void SetSetting(dynamic test)
         {
-            var db = new ShareDB();
+            using var db = new ShareDB();
             var set = db.Settings.FirstOrDefault();
             if (set != null)
             {
