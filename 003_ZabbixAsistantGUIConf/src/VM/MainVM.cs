@@ -486,15 +486,20 @@ namespace ZabbixAsistantGUIConf.VM
                     CheckFileForTaskExist();
 
                     // The process name is matched without the .exe extension. Reading MainModule
-                    // can throw for processes that cannot be inspected, and the catch below
-                    // handles that.
-                    Process RasProcess = Process.GetProcessesByName("ras").FirstOrDefault();
-                    if (RasProcess != null)
+                    // throws for a process that cannot be inspected, such as ras running as a
+                    // service under another account; that counts as not found, so a manual RACPath
+                    // is still checked. The processes are released once their module is read.
+                    Process[] RasProcesses = Process.GetProcessesByName("ras");
+                    ProcessModule RasModule = null;
+                    try { RasModule = RasProcesses.FirstOrDefault()?.MainModule; }
+                    catch (Win32Exception) { }
+                    finally { foreach (Process process in RasProcesses) process.Dispose(); }
+                    if (RasModule != null)
                     {
-                        RACVerison = RasProcess.MainModule?.FileVersionInfo?.ProductVersion;
+                        RACVerison = RasModule.FileVersionInfo?.ProductVersion;
                         // Assumes rac.exe sits next to ras.exe: a ras path ending in bin\ras.exe
                         // becomes bin\rac.exe.
-                        RACAutodiscoveryPath = RasProcess.MainModule?.FileName?.Replace("ras.exe", "rac.exe");
+                        RACAutodiscoveryPath = RasModule.FileName?.Replace("ras.exe", "rac.exe");
                         RACAutodiscoverenable = true;
                     }
                     else
@@ -510,7 +515,7 @@ namespace ZabbixAsistantGUIConf.VM
                     {
                         if (RASIPValidIP)
                         {
-                            Process cmd = new Process();
+                            using Process cmd = new Process();
                             int port = RASPort == 0 ? 1545 : RASPort;
                             string ip = string.IsNullOrEmpty(RASIP) ? "127.0.0.1" : RASIP;
                             cmd.StartInfo.UseShellExecute = false;
@@ -603,6 +608,7 @@ namespace ZabbixAsistantGUIConf.VM
                     }
                     else RASIPValidIP = false;
                 }
+                else RASIPValidIP = true;
             }
             return result;
 
