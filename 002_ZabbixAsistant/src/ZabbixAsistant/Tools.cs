@@ -84,7 +84,7 @@ namespace ZabbixAsistant
                 port = Setting.RASPort;
             }
             string RACPath = string.IsNullOrEmpty(Setting.RACPath) ? FindProcessPath() : Setting.RACPath;
-            Process p = new Process();
+            using Process p = new Process();
             p.StartInfo = new ProcessStartInfo()
             {
                 UseShellExecute = false,
@@ -107,7 +107,7 @@ namespace ZabbixAsistant
         /// </summary>
         private static string GetStringFromRAC(string connectionline, string ip, string RACPath, int port)
         {
-            Process p = new Process();
+            using Process p = new Process();
             p.StartInfo = new ProcessStartInfo()
             {
                 UseShellExecute = false,
@@ -143,7 +143,9 @@ namespace ZabbixAsistant
         {
             // Derives the utility path by replacing ras.exe with rac.exe in the path of a running
             // process named ras; null if none is running.
-            return Process.GetProcessesByName("ras").FirstOrDefault()?.MainModule?.FileName?.Replace("ras.exe", "rac.exe");
+            Process[] found = Process.GetProcessesByName("ras");
+            try { return found.FirstOrDefault()?.MainModule?.FileName?.Replace("ras.exe", "rac.exe"); }
+            finally { foreach (Process process in found) process.Dispose(); }
         }
         private static object? ConvertValue(string value, Type? type, string valuename)
         {
