@@ -11,7 +11,7 @@ class Program
 {
     static void Main(string[] args)
     {
-        EnabledTraceForAllRules();
+        SetErrorLoggingForAllRules();
         if (args.Length == 0)
         {
             int RepeatEvery = Setting.RepeatEveryMin;
@@ -32,9 +32,8 @@ class Program
                 JsonCreater.Entry();
             }
         }
-        void EnabledTraceForAllRules()
+        void SetErrorLoggingForAllRules()
         {
-            NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
             if (Setting.Log == true)
             {
                 foreach (var rule in NLog.LogManager.Configuration.LoggingRules)

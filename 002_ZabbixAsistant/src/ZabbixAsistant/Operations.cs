@@ -14,10 +14,9 @@ namespace ZabbixAsistant
     public class Operations
     {
         /// <summary>
-        /// Default port for the overloads that take an explicit endpoint; it matches the default
-        /// used by the Tools helpers.
+        /// Default port for the overloads that take an explicit endpoint and for the Tools helpers.
         /// </summary>
-        const int CPort = 1545;
+        internal const int CPort = 1545;
         /// <summary>
         /// Makes one utility call for the cluster list, then six more per cluster (infobases,
         /// sessions, locks, connections, servers, processes), so run time grows with the number of
@@ -27,9 +26,6 @@ namespace ZabbixAsistant
         public List<Cluster_Single> GetFullData()
         {
             List<Cluster_Single> result = Cluster_List_Get();
-            // Operations holds no state, so this second instance behaves the same as calling the
-            // methods on the current one.
-            Operations operations = new Operations();
             result.ForEach(C => {
 
                 List<Infobase_Summary> Infobases = Infobase_List_Get(C.Cluster);
@@ -64,8 +60,8 @@ namespace ZabbixAsistant
 
                 C.Infobases.AddRange(Infobases);
 
-                List<Server_Single> Servers = operations.Server_List_Get(C.Cluster);
-                List<Process_Single> RpHosts = operations.Process_List_Get(C.Cluster);
+                List<Server_Single> Servers = Server_List_Get(C.Cluster);
+                List<Process_Single> RpHosts = Process_List_Get(C.Cluster);
 
                 // The same session and connection objects are added to both an infobase and a
                 // process, so each can appear twice in the serialized output.

@@ -6,6 +6,7 @@
 using NLog;
 using System.Diagnostics;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using static ZabbixAsistantDB.DbTools;
@@ -23,7 +24,6 @@ namespace ZabbixAsistant
         /// </summary>
         private static List<Dictionary<string, string>> StringToDict(string input)
         {
-            List<Dictionary<string, string>> result = new List<Dictionary<string, string>>();
             return input.Split("\r\n\r\n").Where(S => !string.IsNullOrEmpty(S)).Select(exp =>
                 exp.Split("\r\n").Select(part => part.Split(":"))
                 .ToDictionary(D => PrepareKeyString(D[0]), D => PrepareValueString(D.Skip(1).ToList()))).ToList();
@@ -38,7 +38,6 @@ namespace ZabbixAsistant
         {
 
             List<ClassType> Result = new List<ClassType>();
-            Result.GetType();
             foreach (Dictionary<string, string> Dict in DictList)
             {
                 ClassType obj = Activator.CreateInstance<ClassType>();
@@ -47,7 +46,7 @@ namespace ZabbixAsistant
 
                     foreach (var item in Dict)
                     {
-                        dynamic? propertyInfo = obj.GetType().GetProperty(item.Key);
+                        PropertyInfo? propertyInfo = obj.GetType().GetProperty(item.Key);
                         Type? type = propertyInfo?.PropertyType;
                         object? newValue = ConvertValue(item.Value, type, item.Key);
                         propertyInfo?.SetValue(obj, newValue);
@@ -60,11 +59,9 @@ namespace ZabbixAsistant
 
         public static List<ClassType> GetClassListFromRAC<ClassType>(string connectionline)
         {
-            List<ClassType> result = new List<ClassType>();
-            result = DicToClass<ClassType>(StringToDict(GetStringFromRAC(connectionline)));
-            return result;
+            return DicToClass<ClassType>(StringToDict(GetStringFromRAC(connectionline)));
         }
-        public static List<ClassType> GetClassListFromRAC<ClassType>(string connectionline, string ip, string racpath, int port = 1545)
+        public static List<ClassType> GetClassListFromRAC<ClassType>(string connectionline, string ip, string racpath, int port = Operations.CPort)
         {
             return DicToClass<ClassType>(StringToDict(GetStringFromRAC(connectionline, ip, racpath, port)));
         }
@@ -73,7 +70,7 @@ namespace ZabbixAsistant
         /// settings or else from the running server process. If neither yields a path, FileName is
         /// null and Start throws, which Entry catches and logs.
         /// </summary>
-        private static string GetStringFromRAC(string connectionline, string ip = "localhost", int port = 1545)
+        private static string GetStringFromRAC(string connectionline, string ip = "localhost", int port = Operations.CPort)
         {
             if (!string.IsNullOrEmpty(Setting.RASIP))
             {
