@@ -50,13 +50,13 @@ namespace ZabbixAsistantDB
         /// DB, so it opens the shared context and creates the database file if missing.
         /// </summary>
         private static Settings setting = DB.Settings.Where(S => S.IsDefault).FirstOrDefault();
-        public static void SetSetting(dynamic test)
+        public static void SetSetting(string? racPath)
         {
             using var db = new ShareDB();
             var set = db.Settings.FirstOrDefault();
             if (set != null)
             {
-                set.RACPath = test;
+                set.RACPath = racPath;
                 db.SaveChanges();
             }
         }
