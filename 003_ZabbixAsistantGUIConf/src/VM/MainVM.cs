@@ -443,10 +443,10 @@ namespace ZabbixAsistantGUIConf.VM
                 // The anchored pattern matches the exact task name, not names that merely contain
                 // it.
                 var DataClusterExtractor1C = t.RootFolder.GetTasks(new Regex("^DataClusterExtractor1C$")).FirstOrDefault();
-                // Takes the first trigger that has a repetition. Its interval is in minutes
-                // despite the variable name: a 15-minute interval sets AutostartEvery to 15.
-                var trepeatAsHours = DataClusterExtractor1C?.Definition.Triggers.Where(T => T.Repetition != null).FirstOrDefault()?.Repetition.Interval.TotalMinutes;
-                if (trepeatAsHours != null) AutostartEvery = Convert.ToInt32(trepeatAsHours);
+                // Takes the first trigger that has a repetition: a 15-minute interval sets
+                // AutostartEvery to 15.
+                var repeatMinutes = DataClusterExtractor1C?.Definition.Triggers.Where(T => T.Repetition != null).FirstOrDefault()?.Repetition.Interval.TotalMinutes;
+                if (repeatMinutes != null) AutostartEvery = Convert.ToInt32(repeatMinutes);
                 TaskExist = DataClusterExtractor1C == null ? false : true;
                 if (DataClusterExtractor1C != null)
                 {
@@ -589,8 +589,7 @@ namespace ZabbixAsistantGUIConf.VM
             {
                 return false;
             }
-            byte tempForParsing;
-            return splitValues.All(r => byte.TryParse(r, out tempForParsing));
+            return splitValues.All(r => byte.TryParse(r, out _));
         }
 
         private string ValidateFields(string columnName)
