@@ -27,7 +27,7 @@ static class Workspace
     /// Writes the cluster state that rac answers from and points the settings at rac with their
     /// default endpoint and figures; set changes them further. Output files of earlier runs go.
     /// </summary>
-    public static Settings Use(string clusters, string ras = "localhost:1545", Action<Settings>? set = null)
+    public static void Use(string clusters, string ras = "localhost:1545", Action<Settings>? set = null)
     {
         WriteState(Dir, clusters, ras);
         File.Delete(Path.Combine(Dir, "Full1C.json"));
@@ -36,7 +36,6 @@ static class Workspace
         (setting.RACPath, setting.RASIP, setting.RASPort, setting.Mode, setting.Counters, setting.ActiveUsersMinutes) = (Rac, null, 0, 0, 1, 60);
         set?.Invoke(setting);
         DbTools.Setting = setting;
-        return setting;
     }
 
     public static void WriteState(string folder, string clusters, string ras = "localhost:1545") =>
@@ -93,7 +92,7 @@ static class Workspace
     public static string AgentFolder(string? set = null, params (string Name, object Value)[] values)
     {
         string folder = Directory.CreateTempSubdirectory("zab-agent").FullName;
-        Process first = Start(folder);
+        using Process first = Start(folder);
         Assert.True(first.WaitForExit(60000));
         if (set != null) Sql(folder, "UPDATE Settings SET " + set, values);
         return folder;

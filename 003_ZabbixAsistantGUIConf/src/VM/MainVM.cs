@@ -490,7 +490,7 @@ namespace ZabbixAsistantGUIConf.VM
                     // service under another account; that counts as not found, so a manual RACPath
                     // is still checked. The processes are released once their module is read.
                     Process[] RasProcesses = Process.GetProcessesByName("ras");
-                    ProcessModule RasModule = null;
+                    ProcessModule? RasModule = null;
                     try { RasModule = RasProcesses.FirstOrDefault()?.MainModule; }
                     catch (Win32Exception) { }
                     finally { foreach (Process process in RasProcesses) process.Dispose(); }
